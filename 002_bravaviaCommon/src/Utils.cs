@@ -195,7 +195,7 @@ namespace bravavia.Common
                     backVal += "," + items[i];
             }
             if (backVal.LastIndexOf(",") > -1)
-                backVal = backVal.Substring(0, backVal.Length - 1);
+                backVal = backVal.Substring(1);
             return backVal;
         }
 
