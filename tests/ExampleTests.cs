@@ -38,7 +38,7 @@ namespace lanretix.Tests
                 Console.SetOut(console);
                 listener.Stop();
             }
-            Assert.Equal(new[] { "hello\thttp://127.0.0.1:8082/news/1.htm", "world\thttp://x.com/2.htm", "http://127.0.0.1:8082/news/1.htm", "" },
+            Assert.Equal(new[] { "Hello\thttp://127.0.0.1:8082/news/1.htm", "World\thttp://x.com/2.htm", "http://127.0.0.1:8082/news/1.htm", "http://x.com/2.htm", "" },
                 output.ToString().Split('\n'));
         }
     }

@@ -26,8 +26,8 @@ namespace bravavia.Common
             if (!CharSet) GEncoding = Encoding.UTF8;             
             try
             {
-                MyWebClient = new WebClient();
-                myDataBuffer = MyWebClient.DownloadData(GHttpUrl.Trim());
+                using (MyWebClient = new WebClient())
+                    myDataBuffer = MyWebClient.DownloadData(GHttpUrl.Trim());
                 if (CharSet)
                     GHtmlCode = Encoding.Default.GetString(myDataBuffer);
                 else
@@ -54,24 +54,22 @@ namespace bravavia.Common
         public string GetBody(string Constr, string StartStr, string OverStr, bool IncluL, bool IncluR)
         {
             string back;
-            // If StartStr is missing, IndexOf returns -1 and s becomes StartStr.Length - 1, so the
-            // cut starts early instead of failing. A missing OverStr makes len -1 (or
-            // OverStr.Length - 1 when IncluR is set), and a negative length throws and lands in
-            // the catch.
+            // A missing StartStr leaves s at -1 and a missing OverStr leaves len at -1; either
+            // makes Substring throw, which lands in the catch.
             try
             {
                 back = Constr;
                 //从指定字符开始截取
-                int s = back.IndexOf(StartStr) + StartStr.Length;
+                int s = back.IndexOf(StartStr);
                 int len;
                 //是否包含开始值
-                if (IncluL)
-                    s -= StartStr.Length;
+                if (!IncluL && s > -1)
+                    s += StartStr.Length;
                 // Example: Constr "a[b]c", StartStr "[", OverStr "]", both flags false gives s = 2
                 // and then len = 1, so the result is "b".
                 back = back.Substring(s);
                 len = back.IndexOf(OverStr);
-                if (IncluR)
+                if (IncluR && len > -1)
                     len += OverStr.Length;
                 //截取到指定字符结束
                 back = back.Substring(0, len);
@@ -108,7 +106,7 @@ namespace bravavia.Common
                     // strings.
                     abackHref.Append("$Array1$");
                     //追加标题
-                    abackHref.Append(GetHrefTitleOnsingle(HrefArray[i].ToLower()));
+                    abackHref.Append(GetHrefTitleOnsingle(HrefArray[i]));
                     //批次标示
                     abackHref.Append("$Array2$");
                 }
@@ -130,10 +128,9 @@ namespace bravavia.Common
             string pattern = "(h|H)(r|R)(e|E)(f|F) *= *('|\")?((\\w|\\\\|\\/|\\.|:|-|_)+)('|\"| *|>)?";
             foreach (Match match in Regex.Matches(HtmlCode, pattern))
             {
-                // Lowercasing happens before "href=" is removed, so mixed-case attributes are
-                // stripped too, but the address itself also comes out lowercased. Each entry ends
-                // with "||", including the last one.
-                back += match.Value.ToLower().Replace("href=", "").Trim().Replace("\"", "").Replace("'", "") + "||";
+                // "href=" is removed in any letter case, and the address keeps its case. Each entry
+                // ends with "||", including the last one.
+                back += Regex.Replace(match.Value, "href=", "", RegexOptions.IgnoreCase).Trim().Replace("\"", "").Replace("'", "") + "||";
             }
             return back;
         }
@@ -162,9 +159,8 @@ namespace bravavia.Common
                     tIndex = abackLinkUrl.IndexOf("TITLE=");
                 }
                 // Cuts just before "title=", dropping the space in front of it and everything
-                // after. When "title=" is at index 0, tIndex - 1 is -1 and Substring throws, and
-                // nothing here catches it.
-                abackLinkUrl = abackLinkUrl.Substring(0, tIndex - 1);
+                // after. When "title=" is at index 0, the address is empty.
+                abackLinkUrl = abackLinkUrl.Substring(0, Math.Max(tIndex - 1, 0));
             }
             if (abackLinkUrl.IndexOf("class=") > -1 || abackLinkUrl.IndexOf("CLASS=") > -1)
             {
@@ -173,7 +169,7 @@ namespace bravavia.Common
                 {
                     tIndex = abackLinkUrl.IndexOf("CLASS=");
                 }
-                abackLinkUrl = abackLinkUrl.Substring(0, tIndex - 1);
+                abackLinkUrl = abackLinkUrl.Substring(0, Math.Max(tIndex - 1, 0));
             }
             abackLinkUrl = abackLinkUrl.Replace(" ", "");
             return abackLinkUrl;
@@ -202,7 +198,7 @@ namespace bravavia.Common
                 {
                     tIndex = abackLinkUrl.IndexOf("TITLE=");
                 }
-                abackLinkUrl = abackLinkUrl.Substring(0, tIndex - 1);
+                abackLinkUrl = abackLinkUrl.Substring(0, Math.Max(tIndex - 1, 0));
             }
             if (abackLinkUrl.IndexOf("class=") > -1 || abackLinkUrl.IndexOf("CLASS=") > -1)
             {
@@ -211,7 +207,7 @@ namespace bravavia.Common
                 {
                     tIndex = abackLinkUrl.IndexOf("CLASS=");
                 }
-                abackLinkUrl = abackLinkUrl.Substring(0, tIndex - 1);
+                abackLinkUrl = abackLinkUrl.Substring(0, Math.Max(tIndex - 1, 0));
             }
             abackLinkUrl = abackLinkUrl.Replace(" ", "");
             // Links of 4 characters or fewer are returned as they are, without the domain. Because
@@ -238,14 +234,13 @@ namespace bravavia.Common
         private string GetHrefTitleOnsingle(string hrefVal)
         {
             string back = "";
-            // Lazy match from the first ">" to "</a>". The caller passes a lowercased block, so
-            // "</A>" still matches, but the title comes back lowercased.
+            // Lazy match from the first ">" to "</a>" in any letter case; the title keeps its case.
             string pattern = "(>).+?(</a>)";
-            foreach (Match match in Regex.Matches(hrefVal, pattern))
+            foreach (Match match in Regex.Matches(hrefVal, pattern, RegexOptions.IgnoreCase))
             {
                 // Every ">" inside the match is removed, so a title containing nested tags keeps
                 // their remaining text.
-                back += match.Value.Replace(">", "").Replace("</a", "");
+                back += Regex.Replace(match.Value.Replace(">", ""), "</a", "", RegexOptions.IgnoreCase);
             }
             return back;
         }
@@ -331,7 +326,8 @@ namespace bravavia.Common
             {
                 if (items[i].Length > 7)
                 {
-                    if (items[i].ToLower().Substring(0, 7) != "http://") back += url + items[i] + "||";
+                    if (items[i].ToLower().Substring(0, 7) != "http://" && items[i].ToLower().Substring(0, 8) != "https://") back += url + items[i] + "||";
+                    else back += items[i] + "||";
                 }
             }
             // LastIndexOf is always greater than -2, so this just removes the trailing "||"
@@ -356,7 +352,7 @@ namespace bravavia.Common
                 // throws.
                 if (img[i].Length > 7)
                 {
-                    if (img[i].ToLower().Substring(0, 7) != "http://")
+                    if (img[i].ToLower().Substring(0, 7) != "http://" && img[i].ToLower().Substring(0, 8) != "https://")
                         back[i] = url + img[i];
                     else
                         back[i] = img[i];

@@ -172,7 +172,7 @@ namespace bravavia.Common
             string[] items = val.Split(',');
             for (int i = items.Length - 1; i >= 0; i--)
             {
-                if (backVal == string.Empty)
+                if (i == items.Length - 1)
                     backVal = items[i].ToString();
                 else
                     backVal += "," + items[i].ToString();
