@@ -33,13 +33,13 @@ if ! $SUDO mariadb-admin ping >/dev/null 2>&1; then
     $SUDO service mariadb start
     STARTED_DB=1
 fi
-$SUDO mariadb < 001_lanretix/App_Data/schema.sql
+$SUDO mariadb < lanretix/App_Data/schema.sql
 
 mono stubs/MobileInfo/bin/Debug/net48/MobileInfo.exe http://127.0.0.1:8081/ stubs/MobileInfo/mobile.txt > "$RUN/mobileinfo.log" 2>&1 &
 echo $! > "$RUN/mobileinfo.pid"
-fastcgi-mono-server4 /applications=/:"$ROOT/001_lanretix" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 &
+fastcgi-mono-server4 /applications=/:"$ROOT/lanretix" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 &
 echo $! > "$RUN/fastcgi.pid"
-sed "s|@WEBROOT@|$ROOT/001_lanretix|; s|@RUN@|$RUN|g" nginx.conf > "$RUN/nginx.conf"
+sed "s|@WEBROOT@|$ROOT/lanretix|; s|@RUN@|$RUN|g" nginx.conf > "$RUN/nginx.conf"
 nginx -c "$RUN/nginx.conf" &
 
 for i in $(seq 120); do
