@@ -21,7 +21,7 @@ namespace bravavia.Common
             string backtxt = "";
             backtxt = HttpContext.Current.Request[_val];
             // A missing parameter comes back as an empty string, never null.
-            if ((backtxt == null)) backtxt = "";
+            if (backtxt == null) backtxt = "";
             return backtxt;
         }
         /// <summary>
@@ -38,8 +38,7 @@ namespace bravavia.Common
             // apart from a real 0.
             try
             {
-                int t = int.Parse(intVal);
-                back = t;
+                back = int.Parse(intVal);
             }
             catch
             {
@@ -118,8 +117,7 @@ namespace bravavia.Common
                 // are matched as literal text.
                 if (strContent.IndexOf(strSplit) < 0)
                 {
-                    string[] tmp = { strContent };
-                    return tmp;
+                    return new string[] { strContent };
                 }
                 else
                 {
@@ -130,7 +128,7 @@ namespace bravavia.Common
             {
                 // Null or blank input gives an empty array, so loops over the result simply run
                 // zero times.
-                return new string[0] { };
+                return new string[0];
             }
         }
 
@@ -173,9 +171,9 @@ namespace bravavia.Common
             for (int i = items.Length - 1; i >= 0; i--)
             {
                 if (i == items.Length - 1)
-                    backVal = items[i].ToString();
+                    backVal = items[i];
                 else
-                    backVal += "," + items[i].ToString();
+                    backVal += "," + items[i];
             }
             return backVal;
         }
