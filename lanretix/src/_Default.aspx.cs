@@ -77,10 +77,10 @@ namespace lanretix
 
         private DataTable ChaMobile(string strM)
         {
-            bll a = new bll();
+            bll mobileBll = new bll();
 
             // Only seven digits reach here, so the value always fits in Int32 (at most 9999999).
-            DataTable dt = a.SelectMobile(Convert.ToInt32(strM));
+            DataTable dt = mobileBll.SelectMobile(Convert.ToInt32(strM));
             if (dt.Rows.Count > 0)
             {
                 DateTime ts = Convert.ToDateTime(dt.Rows[0]["uptime"].ToString()).AddMinutes(Convert.ToInt32(Utils.getAppSettings("RefreshtimebyMobile")));
@@ -99,31 +99,31 @@ namespace lanretix
                     System.Collections.Hashtable ht;
                     // The lookup uses the full "m" request value, while the row is keyed by the
                     // first seven digits; every number sharing that prefix shares one cached row.
-                    ht = a.GetMobileInfo(Utils.Request("m"));
+                    ht = mobileBll.GetMobileInfo(Utils.Request("m"));
                     // The row is only overwritten when the lookup returns a non-empty province, so
                     // a failed refresh keeps the stale data instead of blanking it.
                     if (!string.IsNullOrEmpty(ht["province"].ToString()))
-                        a.UpdateMobile(Convert.ToInt32(strM), Convert.ToString(ht["province"])
+                        mobileBll.UpdateMobile(Convert.ToInt32(strM), Convert.ToString(ht["province"])
                         , Convert.ToString(ht["city"])
                         , Convert.ToString(ht["cardtype"])
                         , Convert.ToString(ht["areacode"])
                         , Convert.ToString(ht["postcode"]));
 
-                    dt = a.SelectMobile(Convert.ToInt32(strM));
+                    dt = mobileBll.SelectMobile(Convert.ToInt32(strM));
                     return dt;
                 }
             }
             else
             {
                 System.Collections.Hashtable ht;
-                ht = a.GetMobileInfo(Utils.Request("m"));
-                a.InsertMobile(Convert.ToInt32(strM)
+                ht = mobileBll.GetMobileInfo(Utils.Request("m"));
+                mobileBll.InsertMobile(Convert.ToInt32(strM)
                     , Convert.ToString(ht["province"])
                     , Convert.ToString(ht["city"])
                     , Convert.ToString(ht["cardtype"])
                     , Convert.ToString(ht["areacode"])
                     , Convert.ToString(ht["postcode"]));
-                dt = a.SelectMobile(Convert.ToInt32(strM));
+                dt = mobileBll.SelectMobile(Convert.ToInt32(strM));
                 return dt;
             }
         }
